@@ -66,7 +66,7 @@ namespace Talkative
 				xmlNode.GetAttribute("N", "Name"),
 				xmlNode.GetAttribute("V", "Value"),
                 valueType,
-				true);
+				isStatic);
 
 			parent.AddChild(obj);
 			return obj;

@@ -44,6 +44,8 @@ namespace Talkative
         public override FlowControl Execute(IContext context)
         {
             Blackboard blackboard = context.Blackboard;
+            // A local copy: the type taken from an existing variable holds for this run only.
+            int typeID = this.typeID;
 
             VariableExprParser parser = blackboard.ExprParser;
             parser.Parse(name, false);
@@ -57,6 +59,17 @@ namespace Talkative
                 return context.Exception("Requires a variable expr (@SetNode): VarName=" + rootVar);
                 
             IBVariable root = blackboard.GetVar(rootVar);
+
+            // A missing root of a property path becomes a new dictionary, so that the walk below
+            // creates the missing steps under it.
+            if (root == null && properties.Count > 0)
+            {
+                root = new DictionaryVariable();
+                if ( isStaticVar )
+                    blackboard.SetStaticVar(rootVar, root);
+                else
+                    blackboard.SetVar(rootVar, root);
+            }
 
             // The value is parsed only after the name, because the parser is shared and holds one
             // parse at a time.
@@ -125,22 +138,7 @@ namespace Talkative
 
             if (properties.Count > 0)
             {
-                // When no root exists, a fresh dictionary holding only the last property is made,
-                // so intermediate steps are not created.
-                if(root == null)
-                {
-                    root = new DictionaryVariable();
-                    root.SetProperty(properties[properties.Count-1], value2);
-                    if ( isStaticVar )
-                        blackboard.SetStaticVar(rootVar, root);
-                    else
-                        blackboard.SetVar(rootVar, root);
-                } 
-                else
-                {
-                    root.SetProperty(properties[properties.Count-1], value2);
-                }
-
+                root.SetProperty(properties[properties.Count-1], value2);
             } 
             else 
             {
