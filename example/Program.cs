@@ -6,8 +6,7 @@ using BehaviorTree;
 using Talkative;
 
 /// <summary>
-/// Does the game's part: reads a script file, feeds the clock, runs the initializers, then a
-/// dialog or bubble by its ID, or the triggers and quests that wait for an event.
+/// Reads a script file for DialogStorage.Load.
 /// </summary>
 public class FileResource : Core.IResource
 {
@@ -19,6 +18,10 @@ public class FileResource : Core.IResource
     public void Close() { }
 }
 
+/// <summary>
+/// Does the game's part: reads a script file, feeds the clock, runs the initializers, then a
+/// dialog or bubble by its ID, or the triggers and quests that wait for an event.
+/// </summary>
 public static class Program
 {
     public static int Main(string[] args)
