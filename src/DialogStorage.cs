@@ -63,10 +63,15 @@ namespace Talkative
             try
             {
                 ResourceIOAdapter resourceIO = new ResourceIOAdapter();
-                string textAssetText = resourceIO.OpenText(filename);
-                LoadFromString(textAssetText, filename);
-                // Close is skipped if reading or parsing throws.
-                resourceIO.Close();
+                try
+                {
+                    string textAssetText = resourceIO.OpenText(filename);
+                    LoadFromString(textAssetText, filename);
+                }
+                finally
+                {
+                    resourceIO.Close();
+                }
             }
             catch (System.IO.FileNotFoundException fe)
             {
