@@ -65,11 +65,11 @@ namespace Talkative
             xmlReader.Parse(xmlData);
             if (root == null) root = new RootNode();
 
-            XMLNode extreme = xmlReader.GetRootNode();
-            int count = extreme.GetChildCount();
+            XMLNode xmlRoot = xmlReader.GetRootNode();
+            int count = xmlRoot.GetChildCount();
             for (int i = 0; i < count; ++i)
             {
-                XMLNode xmlNode = extreme.children[i];
+                XMLNode xmlNode = xmlRoot.children[i];
                 // Unknown top-level tags are logged and skipped, so one bad element never stops
                 // the rest of the file from loading.
                 switch (xmlNode.tagName)
@@ -462,7 +462,7 @@ namespace Talkative
 
             // Proximity events get lower numbers: range enter or leave 0, near item, plant or
             // building 30, anything else 50.
-            int eventPriority2 = 50;
+            int eventPriority = 50;
             if (newNode.WaitNode != null)
             {
                 EventBits bit = newNode.WaitNode.EventBitMask;
@@ -472,12 +472,12 @@ namespace Talkative
                         break;
                     case EventBits.PlayerInRange:
                     case EventBits.PlayerOutOfRange:
-                        eventPriority2 = 0;
+                        eventPriority = 0;
                         break;
                     case EventBits.PlayerNearItem:
                     case EventBits.PlayerNearPlant:
                     case EventBits.PlayerNearBuilding:
-                        eventPriority2 = 30;
+                        eventPriority = 30;
                         break;
                     // Any event other than the listed proximity ones forces Inheritable on,
                     // overriding the Inherit attribute.
@@ -486,7 +486,7 @@ namespace Talkative
                         break;
                 }
                 newNode.Inheritable = inheritable;
-                newNode.EventPriority = eventPriority2;
+                newNode.EventPriority = eventPriority;
             }
             else
             {

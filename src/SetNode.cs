@@ -119,38 +119,38 @@ namespace Talkative
                 }
             }
 
-            IBValue value2;
+            IBValue resolvedValue;
             if (typeID != BehaviorTree.Const.ANY)
-                value2 = parser.GetResolvedValue(typeID);
+                resolvedValue = parser.GetResolvedValue(typeID);
             else
-                value2 = parser.GetResolvedValue();
+                resolvedValue = parser.GetResolvedValue();
 
-            if (value2 == null)
+            if (resolvedValue == null)
             {
                 return context.Exception("Cannot resolve value string (@SetNode): Value=" + value + "TypeID=" + typeID);
             }
 
             // Text results are stored as plain strings.
-            if (value2 is TextValue)
+            if (resolvedValue is TextValue)
             {
-                value2 = new StringValue(value2.ToString());
+                resolvedValue = new StringValue(resolvedValue.ToString());
             }
 
             if (properties.Count > 0)
             {
-                root.SetProperty(properties[properties.Count-1], value2);
+                root.SetProperty(properties[properties.Count-1], resolvedValue);
             } 
             else 
             {
                 // Without a property path, a reference value binds the variable itself, and any
                 // other value is wrapped.
-                if (value2 is IBRefValue)
+                if (resolvedValue is IBRefValue)
                 {
-                    root = value2.GetReference();
+                    root = resolvedValue.GetReference();
                 } 
                 else
                 {
-                    root = new PrimitiveVariable(value2); 
+                    root = new PrimitiveVariable(resolvedValue); 
                 }
 
                 if ( isStaticVar )
