@@ -1,5 +1,6 @@
 using System;
 using Core;
+using GameMessages;
 using BehaviorTree;
 using XMLNode = BehaviorTree.XMLReader.XMLNode;
 
@@ -45,14 +46,14 @@ namespace Talkative
             // With no recognised ancestor, as for a tag directly under the document root, the
             // message omits the owner part.
             if (string.IsNullOrEmpty(parentname))
-                Debug.LogError(12, "Unknown node (@" + funcName + "): " + xmlNode.tagName);
+                Debug.LogError(MessageType.Talkative, "Unknown node (@" + funcName + "): " + xmlNode.tagName);
             else
-                Debug.LogError(12, "Unknown node (@" + funcName + "): " + xmlNode.tagName + " " + parentname);
+                Debug.LogError(MessageType.Talkative, "Unknown node (@" + funcName + "): " + xmlNode.tagName + " " + parentname);
         }
 
         void PrintUnknownAttributeValue(XMLNode xmlNode, string attrName, string attrValue, string funcName)
         {
-            Debug.LogError(12, "Unknown attribute value (@" + funcName + "): " +
+            Debug.LogError(MessageType.Talkative, "Unknown attribute value (@" + funcName + "): " +
                 attrName + "=" + attrValue + " of " + xmlNode.tagName);
         }
 
@@ -490,7 +491,7 @@ namespace Talkative
             }
             else
             {
-                Debug.LogWarning(12, "Skipped a Quest has no Wait!");
+                Debug.LogWarning(MessageType.Talkative, "Skipped a Quest has no Wait!");
                 root.Children.Remove(newNode);
             }
             return newNode;
@@ -554,7 +555,7 @@ namespace Talkative
             }
             else
             {
-                Debug.LogWarning(12, "Skipped a Quest has no Wait! Q=" + xmlNode.GetAttributeAsInt("ID") + " P=" + xmlNode.GetAttributeAsInt("Phase"));
+                Debug.LogWarning(MessageType.Talkative, "Skipped a Quest has no Wait! Q=" + xmlNode.GetAttributeAsInt("ID") + " P=" + xmlNode.GetAttributeAsInt("Phase"));
                 root.Children.Remove(newNode);
             }
             return newNode;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core;
+using GameMessages;
 
 namespace Talkative
 {
@@ -28,7 +29,7 @@ namespace Talkative
                 return res;
             else
             {
-                Debug.LogWarning(12, "Cannot find dialog resource (@GetDialog): Key=" + key);
+                Debug.LogWarning(MessageType.Talkative, "Cannot find dialog resource (@GetDialog): Key=" + key);
                 return null;
             }
         }
@@ -49,7 +50,7 @@ namespace Talkative
             // first.
             resources.Add(key, retRes);
 
-            Debug.Log(12, "[CCCCCC]    | {0} ({1:n0})[-]", key, textData.Length);
+            Debug.Log(MessageType.Talkative, "[CCCCCC]    | {0} ({1:n0})[-]", key, textData.Length);
             return retRes;
         }
 
@@ -75,19 +76,19 @@ namespace Talkative
             }
             catch (System.IO.FileNotFoundException fe)
             {
-                Debug.LogError(12, "Load: File not found! filename=" + filename);
-                Debug.LogError(12, fe.Message);
+                Debug.LogError(MessageType.Talkative, "Load: File not found! filename=" + filename);
+                Debug.LogError(MessageType.Talkative, fe.Message);
                 return DialogResult.FileNotFound;
             }
             catch (Exception e)
             {
-                Debug.LogError(12, "Load: File I/O error! filename=" + filename);
-                Debug.LogError(12, e.Message);
+                Debug.LogError(MessageType.Talkative, "Load: File I/O error! filename=" + filename);
+                Debug.LogError(MessageType.Talkative, e.Message);
                 throw e;
             }
 
             if (result != DialogResult.OK)
-                Debug.LogError(12, "Load Error: " + result);
+                Debug.LogError(MessageType.Talkative, "Load Error: " + result);
             return result;
         }
     }

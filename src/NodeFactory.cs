@@ -3,6 +3,7 @@ namespace Talkative
 	using BehaviorTree;
 	using BehaviorTree.XMLReader;
 	using Core;
+	using GameMessages;
 	using System;
 
 	/// <summary>
@@ -14,7 +15,7 @@ namespace Talkative
 		/// <summary>
 		/// Log channel shared by every message this factory writes.
 		/// </summary>
-		private const int DialogChannel = 12;
+		private const int DialogChannel = MessageType.Talkative;
 
 		private static void PrintUnknownNode(XMLNode xmlNode, string funcName)
 		{
