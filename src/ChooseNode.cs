@@ -95,7 +95,7 @@ namespace Talkative
             parser.ResolveVariableRef(blackboard, originText);
 
             // Type ID 5 is passed as given; the result overwrites the text shown to callers.
-            IBValue resolvedText = parser.GetResolvedValue(5);
+            IBValue resolvedText = parser.GetResolvedValue(Const.STRING);
             text = resolvedText.ToString();
             
 			// The choice is left pending for the host, which then picks an option; the tree run

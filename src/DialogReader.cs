@@ -444,9 +444,9 @@ namespace Talkative
             // Period defaults to 0, Ratio to 100 and Count to -1 when the attributes are absent.
             TriggerNode newNode = new TriggerNode(scope,
                                                   xmlNode.GetAttributeAsInt("Priority"),
-                                                  xmlNode.GetAttributeAsInt("Period", 0),
-                                                  xmlNode.GetAttributeAsInt("Ratio", 100),
-                                                  xmlNode.GetAttributeAsInt("Count", -1),
+                                                  xmlNode.GetAttributeAsInt("Period", TriggerNode.NO_PERIOD),
+                                                  xmlNode.GetAttributeAsInt("Ratio", TriggerNode.ALWAYS_RATIO),
+                                                  xmlNode.GetAttributeAsInt("Count", TriggerNode.INFINITE_COUNT),
                                                   inheritable);
             root.AddChild(newNode);
 
@@ -463,7 +463,7 @@ namespace Talkative
 
             // Proximity events get lower numbers: range enter or leave 0, near item, plant or
             // building 30, anything else 50.
-            int eventPriority = 50;
+            int eventPriority = TriggerNode.EVENT_PRIORITY_NORMAL;
             if (newNode.WaitNode != null)
             {
                 EventBits bit = newNode.WaitNode.EventBitMask;
@@ -473,12 +473,12 @@ namespace Talkative
                         break;
                     case EventBits.PlayerInRange:
                     case EventBits.PlayerOutOfRange:
-                        eventPriority = 0;
+                        eventPriority = TriggerNode.EVENT_PRIORITY_LOW;
                         break;
                     case EventBits.PlayerNearItem:
                     case EventBits.PlayerNearPlant:
                     case EventBits.PlayerNearBuilding:
-                        eventPriority = 30;
+                        eventPriority = TriggerNode.EVENT_PRIORITY_BELOW_NORMAL;
                         break;
                     // Any event other than the listed proximity ones forces Inheritable on,
                     // overriding the Inherit attribute.
@@ -519,9 +519,9 @@ namespace Talkative
                                               xmlNode.GetAttributeAsInt("ID"),
                                               xmlNode.GetAttributeAsInt("Phase"),
                                               xmlNode.GetAttributeAsInt("Cond"),
-                                              xmlNode.GetAttributeAsInt("Period", 0),
-                                              xmlNode.GetAttributeAsInt("Ratio", 100),
-                                              xmlNode.GetAttributeAsInt("Count", -1));
+                                              xmlNode.GetAttributeAsInt("Period", TriggerNode.NO_PERIOD),
+                                              xmlNode.GetAttributeAsInt("Ratio", TriggerNode.ALWAYS_RATIO),
+                                              xmlNode.GetAttributeAsInt("Count", TriggerNode.INFINITE_COUNT));
             root.AddChild(newNode);
 
             int count = xmlNode.GetChildCount();
@@ -538,17 +538,17 @@ namespace Talkative
             // Same priority table as triggers, but quests never change any inheritable flag.
             if (newNode.WaitNode != null)
             {
-                int eventPriority = 50;
+                int eventPriority = TriggerNode.EVENT_PRIORITY_NORMAL;
                 switch (newNode.WaitNode.EventBitMask)
                 {
                     case EventBits.PlayerInRange:
                     case EventBits.PlayerOutOfRange:
-                        eventPriority = 0;
+                        eventPriority = TriggerNode.EVENT_PRIORITY_LOW;
                         break;
                     case EventBits.PlayerNearItem:
                     case EventBits.PlayerNearPlant:
                     case EventBits.PlayerNearBuilding:
-                        eventPriority = 30;
+                        eventPriority = TriggerNode.EVENT_PRIORITY_BELOW_NORMAL;
                         break;
                 }
                 newNode.EventPriority = eventPriority;

@@ -31,7 +31,7 @@ namespace Talkative
             {
                 // Same conversion as IsTrueNode with the result negated, and a missing variable is
                 // an error, not true.
-                IBValue val = resolved[0].ConvertTo(1);
+                IBValue val = resolved[0].ConvertTo(Const.BOOL);
                 if (val != null)
                 {
                     if (val is NullValue)

@@ -31,7 +31,7 @@ namespace Talkative
             {
                 // Converts to type 1 and casts to BoolValue, so that conversion must yield a
                 // BoolValue or NullValue.
-                IBValue val = resolved[0].ConvertTo(1);
+                IBValue val = resolved[0].ConvertTo(Const.BOOL);
                 if (val != null)
                 {
                     // A null result means the variable does not exist, which is an error here

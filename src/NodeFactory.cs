@@ -27,7 +27,7 @@ namespace Talkative
 			string value;
             // Stays -1 when the tag has no Type attribute, so SetNode receives no explicit type in
             // that case.
-            int valueType = -1;
+            int valueType = Const.ANY;
 
 			// Type codes run 1 to 6 in the order Bool, Int, Long, Float, String, Reference; the
 			// SetNode constructor receives the number, not the name.
@@ -36,22 +36,22 @@ namespace Talkative
 				switch (value)
 				{
 					case "Bool":
-                        valueType = 1;
+                        valueType = Const.BOOL;
 						break;
                     case "Int":
-                        valueType = 2;
+                        valueType = Const.INT;
 						break;
                     case "Long":
-                        valueType = 3;
+                        valueType = Const.LONG;
 						break;
                     case "Float":
-                        valueType = 4;
+                        valueType = Const.FLOAT;
 						break;
                     case "String":
-                        valueType = 5;
+                        valueType = Const.STRING;
 						break;
                     case "Reference":
-                        valueType = 6;
+                        valueType = Const.VARIABLE;
 						break;
 					// An unrecognised Type returns null before anything is added to the parent, so
 					// the tag leaves no node behind.
