@@ -58,26 +58,25 @@ namespace Talkative
             {
                 for (int i = 0; i < rootNode.Children.Count; ++i)
                 {
-                    Node child = rootNode.Children[i];
-                    var node = child as Node;
+                    Node node = rootNode.Children[i];
                     if (node.Name == "Initializer")
                     {
                         initializerCount += 1;
-                        initializerNodes.Add((InitializerNode)child);
+                        initializerNodes.Add((InitializerNode)node);
                     }
                     else if (node.Name == "Trigger")
                     {
                         triggerCount += 1;
                         if (node.GetChildCount() > 0 && node.GetChild(0).Name == "Wait")
-                            triggerNodes.Add((TriggerNode)child);
+                            triggerNodes.Add((TriggerNode)node);
                     }
                     else if (node.Name == "Quest")
                     {
                         questCount += 1;
                         if (node.GetChildCount() > 0 && node.GetChild(0).Name == "Wait")
                         {
-                            triggerNodes.Add((TriggerNode)child);
-                            questNodes.Add((QuestNode)child);
+                            triggerNodes.Add((TriggerNode)node);
+                            questNodes.Add((QuestNode)node);
                         }
                     }
                     else if (node.Name == "Dialog")
